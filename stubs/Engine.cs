@@ -116,12 +116,16 @@ namespace UnityEngine
                     now.Add((a, b));
                     if (touching.Contains((a, b)))
                         continue;
-                    foreach (var behaviour in a.gameObject.components.OfType<Behaviour>().ToArray())
-                        Call(behaviour, "OnTriggerEnter", b);
-                    foreach (var behaviour in b.gameObject.components.OfType<Behaviour>().ToArray())
-                        Call(behaviour, "OnTriggerEnter", a);
+                    TriggerEnter(a, b);
+                    TriggerEnter(b, a);
                 }
             touching = now;
+        }
+
+        static void TriggerEnter(Collider collider, Collider other)
+        {
+            foreach (var behaviour in collider.gameObject.components.OfType<Behaviour>().ToArray())
+                Call(behaviour, "OnTriggerEnter", other);
         }
     }
 
