@@ -43,19 +43,10 @@ namespace UnityEngine
             CallAll("FixedUpdate");
             Contacts();
             CallAll("Update");
+            // A coroutine started this frame has run to its first yield already and waits a frame.
             foreach (var co in coroutines.ToArray())
-            {
-                var index = coroutines.IndexOf(co);
-                if (!co.owner.gameObject.live)
-                    coroutines.RemoveAt(index);
-                else if (co.frame < frame)
-                {
-                    if (co.routine.MoveNext())
-                        coroutines[index] = (co.owner, co.routine, frame);
-                    else
-                        coroutines.RemoveAt(index);
-                }
-            }
+                if (!co.owner.gameObject.live || co.frame < frame && !co.routine.MoveNext())
+                    coroutines.Remove(co);
             CallAll("LateUpdate");
             foreach (var gameObject in destroyed.ToArray())
                 Remove(gameObject);
