@@ -15,11 +15,11 @@ public class Interaction : MonoBehaviour
         if(!_staticEnemy)
             {GameObject _playerObject = Instantiate(enemy, _zombieSpawnPosition, Quaternion.identity);}
         else if (_staticEnemy){
-            GameObject _playerObject = Instantiate(enemy, _zombieSpawnPosition, Quaternion.identity);
+            GameObject _enemyObject = Instantiate(enemy, _zombieSpawnPosition, Quaternion.identity);
             // Static spawns keep their collider but get no walking or animation, so they stand
             // still.
-            _playerObject.GetComponentInChildren<ZombieWalk>().enabled = false;
-            _playerObject.GetComponentInChildren<Animator>().enabled = false;
+            _enemyObject.GetComponentInChildren<ZombieWalk>().enabled = false;
+            _enemyObject.GetComponentInChildren<Animator>().enabled = false;
         }
     }
 }

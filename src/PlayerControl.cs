@@ -51,8 +51,8 @@ public class PlayerControl : MonoBehaviour
         float _vertical,
         float _rHorizontal,
         float _rVertical,
-        bool _frontFire,
-        bool _backFire
+        bool _isMoving,
+        bool _isAiming
         )
     {
         List<string> playerStates = new List<string>();

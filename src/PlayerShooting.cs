@@ -62,12 +62,12 @@ public class PlayerShooting : MonoBehaviour
             // AutoAim may rotate this player before forward is read, so the bullet follows the
             // corrected heading.
             AutoAim(_rHorizontal, _rVertical);
-            Vector3 bulletDireciton = this.transform.forward;
+            Vector3 bulletDirection = this.transform.forward;
             // Spawns one unit ahead at fixed height 1.2, clear of the shooter's own collider.
-            Vector3 bulletPosition = new Vector3(this.transform.position.x + bulletDireciton.x, 1.2f, this.transform.position.z+bulletDireciton.z);
+            Vector3 bulletPosition = new Vector3(this.transform.position.x + bulletDirection.x, 1.2f, this.transform.position.z+bulletDirection.z);
             GameObject _bulletObject = Instantiate(BulletPrefab, bulletPosition, Quaternion.identity);
             _bulletObject.GetComponent<BulletBehaviour>()._BulletSpeed = _bulletSpeed;
-            _bulletObject.GetComponent<BulletBehaviour>()._BulletDirection = bulletDireciton;
+            _bulletObject.GetComponent<BulletBehaviour>()._BulletDirection = bulletDirection;
             _bulletObject.GetComponent<BulletBehaviour>()._bulletStrength = _bulletStrength;
         }
 

@@ -156,15 +156,15 @@ public class TeamMovement : MonoBehaviour
         if(_inTrench){
             // Entering adds 10 to the bullet strength slider and leaving takes 10 off; the slider
             // may clamp, so the two need not cancel.
-            var playerHealthSlider = GameObject.Find("BulletStrengthSlider").GetComponent<Slider>();
-            playerHealthSlider.value += 10;
+            var bulletStrengthSlider = GameObject.Find("BulletStrengthSlider").GetComponent<Slider>();
+            bulletStrengthSlider.value += 10;
             var trenchShield = GameObject.Find("TrenchShield").GetComponent<MeshRenderer>();
             trenchShield.enabled = true;
         }
             
         else if(!_inTrench){
-            var playerHealthSlider = GameObject.Find("BulletStrengthSlider").GetComponent<Slider>();
-            playerHealthSlider.value -= 10;
+            var bulletStrengthSlider = GameObject.Find("BulletStrengthSlider").GetComponent<Slider>();
+            bulletStrengthSlider.value -= 10;
             var trenchShield = GameObject.Find("TrenchShield").GetComponent<MeshRenderer>();
             trenchShield.enabled = false;
         }
