@@ -13,7 +13,7 @@ public class Interaction : MonoBehaviour
 
 
         if(!_staticEnemy)
-            {GameObject _playerObject = Instantiate(enemy, _zombieSpawnPosition, Quaternion.identity);}
+            {Instantiate(enemy, _zombieSpawnPosition, Quaternion.identity);}
         else if (_staticEnemy){
             GameObject _enemyObject = Instantiate(enemy, _zombieSpawnPosition, Quaternion.identity);
             // Static spawns keep their collider but get no walking or animation, so they stand

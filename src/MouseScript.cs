@@ -43,7 +43,6 @@ public class MouseScript : MonoBehaviour
     }
 
     public void UINameDisplay(string objectName){
-        float _inputHP = 0;
         string _stringObjectName = "Selected Object: " + objectName;
         // Requires a scene object named "Selection_Name" with a legacy UI Text.
         Text _selectedName = GameObject.Find("Selection_Name").GetComponent<Text>();

@@ -78,7 +78,6 @@ public class PlayerShooting : MonoBehaviour
         
         var playerRotation = new Vector3(_rHorizontal, 0f, _rVertical);
         Vector3 playerPosition = new Vector3(this.transform.position.x, 0.2f, this.transform.position.z);
-        Ray playerVision = new Ray(playerPosition, this.transform.forward);
         Debug.DrawRay(playerPosition, this.transform.forward * 20);
 
 
@@ -130,7 +129,6 @@ public class PlayerShooting : MonoBehaviour
                 Debug.DrawRay(playerPosition, autoAimVectorLeft* 20, Color.red);
                 playerRotation = autoAimVectorLeft.normalized;
 
-                Transform cameraT = Camera.main.transform;
                 float _targetAngle = Mathf.Atan2(playerRotation.x, playerRotation.z)*Mathf.Rad2Deg;
                 this.transform.rotation = Quaternion.Euler(0f, _targetAngle, 0f);
                 break;
@@ -139,7 +137,6 @@ public class PlayerShooting : MonoBehaviour
                 Debug.DrawRay(playerPosition, autoAimVectorRight* 20, Color.red);
                 playerRotation = autoAimVectorRight.normalized;
 
-                Transform cameraT = Camera.main.transform;
                 float _targetAngle = Mathf.Atan2(playerRotation.x, playerRotation.z)*Mathf.Rad2Deg;
                 this.transform.rotation = Quaternion.Euler(0f, _targetAngle, 0f);
                 break;
