@@ -112,7 +112,7 @@ public class GameTests
     public void PlayerState_SplitsFiringByLine_AndIgnoresTheDeadSpace()
     {
         var front = Get<PlayerControl>("FrontSoldier");
-        var back = Engine.Live.First(g => g.name == "BackSoldier").GetComponent<PlayerControl>();
+        var back = Get<PlayerControl>("BackSoldier");
         Assert.Equal(new[] { "Idle" }, front.RegisterPlayerState(0.19f, 0f, 0f, 0f, false, false));
         Assert.Equal(new[] { "Running", "Aiming", "FrontFiring" }, front.RegisterPlayerState(0f, 1f, 0f, 1f, true, true));
         Assert.True(front.GetComponent<Animator>().GetBool("_playerFiring"));
